@@ -1,0 +1,72 @@
+using System;
+
+namespace MeltaZo.Encrypto.Access
+{
+	public class CredentialItem
+	{
+		private CredentialType _type = CredentialType.Primary;
+		private bool _use;
+		private bool _required;
+		private bool _allowQuestions;
+
+		public CredentialItem()
+		{
+		}
+
+		public CredentialItem( CredentialType type, bool active, bool required, bool allowQuestions)
+		{
+			_type = type;
+			_use = active;
+			_required = required;
+			_allowQuestions = allowQuestions;
+		}
+
+		public CredentialType Type
+		{
+			get
+			{ 
+				return _type;
+			}
+			set
+			{
+				_type = value;
+			}
+		}
+
+		public bool Active
+		{
+			get
+			{
+				return _use;
+			}
+			set
+			{
+				_use = value;
+			}
+		}
+
+		public bool Required
+		{
+			get
+			{
+				return _required;
+			}
+			set
+			{
+				_required = value;
+			}
+		}
+
+		public bool AllowQuestions
+		{
+			get
+			{
+				return _allowQuestions;
+			}
+			set
+			{
+				_allowQuestions = value;
+			}
+		}
+	}
+}

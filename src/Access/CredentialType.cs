@@ -1,0 +1,7 @@
+namespace MeltaZo.Encrypto.Access
+{
+	public enum CredentialType
+	{
+		Primary, Administrative, Custodial
+	}
+}
