@@ -49,7 +49,7 @@ namespace MeltaZo.Encrypto.Access.Tests
 			Console.SetOut( output );
 			try
 			{
-				XmlSerialize.Serialize( MissingPath(), new CredentialItem() );
+				Assert.Throws<DirectoryNotFoundException>( () => XmlSerialize.Serialize( MissingPath(), new CredentialItem() ) );
 			}
 			finally
 			{

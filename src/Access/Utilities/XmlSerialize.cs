@@ -47,8 +47,9 @@ namespace MeltaZo.Encrypto.Access.Utilities
 			}
 			catch(Exception)
 			{
-				// any type of exception just print out a console message and return
+				// any type of exception print out a console message and pass it on to the caller
 				Console.WriteLine("Unable to serialize data");
+				throw;
 			}
 			finally
 			{
