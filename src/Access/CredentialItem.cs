@@ -5,7 +5,7 @@ namespace MeltaZo.Encrypto.Access
 	public class CredentialItem
 	{
 		private CredentialType _type = CredentialType.Primary;
-		private bool _use;
+		private bool _active;
 		private bool _required;
 		private bool _allowQuestions;
 
@@ -16,7 +16,7 @@ namespace MeltaZo.Encrypto.Access
 		public CredentialItem( CredentialType type, bool active, bool required, bool allowQuestions)
 		{
 			_type = type;
-			_use = active;
+			_active = active;
 			_required = required;
 			_allowQuestions = allowQuestions;
 		}
@@ -37,11 +37,11 @@ namespace MeltaZo.Encrypto.Access
 		{
 			get
 			{
-				return _use;
+				return _active;
 			}
 			set
 			{
-				_use = value;
+				_active = value;
 			}
 		}
 
