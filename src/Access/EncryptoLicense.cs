@@ -25,17 +25,11 @@ namespace MeltaZo.Encrypto.Access
 
 		public static EncryptoLicense Load( string fileName )
 		{
-			bool hasLicenseFile = false;
 			XmlDocument licenseDoc = new XmlDocument();
 
 			if ( LoadLicenseFile( licenseDoc, fileName ) )
-				hasLicenseFile = true;
-			else
-				hasLicenseFile = false;
-
-			if ( hasLicenseFile )
 			{
-				XmlElement credsElement = ( XmlElement )licenseDoc.SelectSingleNode( "EncryptoLicense" );
+				XmlNode credsElement = licenseDoc.SelectSingleNode( "EncryptoLicense" );
 
 				return ( EncryptoLicense )XmlSerialize.DeserializeString( credsElement.OuterXml, typeof( EncryptoLicense ) );
 			}
@@ -71,7 +65,7 @@ namespace MeltaZo.Encrypto.Access
 			XmlDocument signedLicenseDoc = new XmlDocument();
 			signedLicenseDoc.XmlResolver = null;
 			signedLicenseDoc.LoadXml( signedLicense );
-			XmlElement dataElement = ( XmlElement )signedLicenseDoc.SelectSingleNode( "SignedLicense/Data" );
+			XmlNode dataElement = signedLicenseDoc.SelectSingleNode( "SignedLicense/Data" );
 
 			// convert it from the base64 to the actually serialized license.
 			byte[] licenseBytes = Convert.FromBase64String( dataElement.InnerText );
