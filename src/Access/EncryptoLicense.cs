@@ -124,7 +124,7 @@ namespace MeltaZo.Encrypto.Access
 			string licString = signedLicenseDoc.OuterXml;
 
 			// now base64 encode the license file so the user can't modify it with a text editor.
-			byte[] licBytes = ( new ASCIIEncoding() ).GetBytes( licString );
+			byte[] licBytes = encoding.GetBytes( licString );
 			using ( StreamWriter writer = File.CreateText( fileName ) )
 				writer.WriteLine( Convert.ToBase64String( licBytes ) );
 		}
